@@ -2,7 +2,6 @@ using System;
 using ElleLia.Core.Architecture.Data;
 using ElleLia.Core.Architecture.Logic;
 using ElleLia.Core.Management.Logic;
-using ElleLia.Core.Utils;
 using ElleLia.VF.Visualization.Data;
 using Cinemachine;
 using DG.Tweening;

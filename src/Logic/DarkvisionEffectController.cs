@@ -3,7 +3,7 @@ using ElleLia.Core.Effects.Data;
 using ElleLia.Core.Effects.Logic;
 using ElleLia.Core.Statistics.Logic;
 using ElleLia.VF.Visualization.Data;
-using ElleLia.VF.Visualization.Data.DarkvisionEffect;
+using static ElleLia.VF.Visualization.Data.DarkvisionEffect;
 using DG.Tweening;
 using UnityEngine;
 using Zenject;

@@ -406,9 +406,9 @@ namespace ElleLia.VF.Visualization.Logic
 
         private void SetExposureCompensation(ExposureCompensationParams p_params, bool p_on)
         {
-            // Off means zero compensation, not the captured _baseCompensation. Only DisposeElement
-            // restores the base.
-            var targetCompensation = p_on ? p_params.Compensation : 0;
+            // Off goes back to the captured _baseCompensation, like white balance and colour
+            // adjustments.
+            var targetCompensation = p_on ? p_params.Compensation : _baseCompensation;
 
             DOTween.To(() => _exposure.compensation.value, x => _exposure.compensation.value = x, targetCompensation, p_params.Duration).SetEase(p_params.Ease).onComplete += () => p_params.OnComplete?.Invoke();
         }

@@ -44,6 +44,11 @@ namespace ElleLia.VF.Visualization.Tests
             Shown(0f);
             manager.ResetOrDequeueVignette(a);
             Shown(0f);
+
+            manager.SetOrEnqueueVignette(new VignetteParams { Intensity = 1f, Duration = 5f, Publisher = a });
+            manager.SetOrEnqueueVignette(new VignetteParams { Intensity = 0.3f, Publisher = a });
+            host.Step(60);
+            Assert.Equal(0.3f, vignette.intensity.value);
         }
 
         [Theory]
@@ -86,13 +91,14 @@ namespace ElleLia.VF.Visualization.Tests
             SceneHost host = new SceneHost();
             IPostProcessingSceneManager manager = host.PostProcessing;
             manager.SetOrEnqueueWhiteBalance(new WhiteBalanceParams { Temperature = 40f, Publisher = host.Camera });
-            manager.SetOrEnqueueFog(new FogParams { AttenuationDistance = 30f, Publisher = host.Camera });
+            manager.SetOrEnqueueFog(new FogParams { AttenuationDistance = 30f, Duration = 5f, Publisher = host.Camera });
             manager.SetOrEnqueueDepthOfField(new DepthOfFieldParams { FocusDistance = 3f, Publisher = host.Camera });
             manager.SetOrEnqueueExposureCompensation(new ExposureCompensationParams { Compensation = 3f, Publisher = host.Camera });
             host.Camera.SwitchFocusMode(new VignetteParams { Intensity = 0.5f }, new ColorAdjustmentsParams { Contrast = 30f }, 0.5f, host.PlayerStats);
             host.Step(6);
 
             host.End();
+            DG.Tweening.DOTween.ManualUpdate(1f, 1f);
 
             Assert.Equal(0f, Component<Vignette>(host).intensity.value);
             Assert.Equal(0f, Component<WhiteBalance>(host).temperature.value);

@@ -159,12 +159,20 @@ namespace ElleLia.VF.Visualization.Logic
         }
 
         /// <summary>
-        /// Values are set directly with no tween, so any tween still running can write over them on
-        /// a later frame. Temperature and tint go back to their captured base. Depth of field is
-        /// switched off instead of being restored.
+        /// Tweens still running are killed first, then values are set directly with no tween.
+        /// Temperature and tint go back to their captured base. Depth of field is switched off
+        /// instead of being restored.
         /// </summary>
         public void DisposeElement()
         {
+            DOTween.Kill(_vignette);
+            DOTween.Kill(_chromaticAberration);
+            DOTween.Kill(_whiteBalance);
+            DOTween.Kill(_depthOfField);
+            DOTween.Kill(_colorAdjustments);
+            DOTween.Kill(_lensDistortion);
+            DOTween.Kill(_fog);
+            DOTween.Kill(_exposure);
             _vignette.intensity.value = 0;
             _vignette.color.value = Color.black;
             _chromaticAberration.intensity.value = 0;
@@ -270,7 +278,8 @@ namespace ElleLia.VF.Visualization.Logic
 
             // The colour changes at once while the intensity fades, so on turn-off the colour
             // becomes black at the start of the fade.
-            DOTween.To(() => _vignette.intensity.value, x => _vignette.intensity.value = x, targetIntensity, p_params.Duration).SetEase(p_params.Ease).onComplete += () => p_params.OnComplete?.Invoke();
+            DOTween.Kill(_vignette);
+            DOTween.To(() => _vignette.intensity.value, x => _vignette.intensity.value = x, targetIntensity, p_params.Duration).SetEase(p_params.Ease).SetTarget(_vignette).onComplete += () => p_params.OnComplete?.Invoke();
             _vignette.color.value = targetColor;
         }
         
@@ -288,7 +297,8 @@ namespace ElleLia.VF.Visualization.Logic
         {
             var targetIntensity = p_on ? p_params.Intensity : 0;
 
-            DOTween.To(() => _chromaticAberration.intensity.value, x => _chromaticAberration.intensity.value = x, targetIntensity, p_params.Duration).SetEase(p_params.Ease).onComplete += () => p_params.OnComplete?.Invoke();
+            DOTween.Kill(_chromaticAberration);
+            DOTween.To(() => _chromaticAberration.intensity.value, x => _chromaticAberration.intensity.value = x, targetIntensity, p_params.Duration).SetEase(p_params.Ease).SetTarget(_chromaticAberration).onComplete += () => p_params.OnComplete?.Invoke();
         }
         
         public void SetOrEnqueueWhiteBalance(WhiteBalanceParams p_params)
@@ -307,7 +317,8 @@ namespace ElleLia.VF.Visualization.Logic
             // restores it.
             var targetTemperature = p_on ? p_params.Temperature : _baseTemperature;
 
-            DOTween.To(() => _whiteBalance.temperature.value, x => _whiteBalance.temperature.value = x, targetTemperature, p_params.Duration).SetEase(p_params.Ease).onComplete += () => p_params.OnComplete?.Invoke();
+            DOTween.Kill(_whiteBalance);
+            DOTween.To(() => _whiteBalance.temperature.value, x => _whiteBalance.temperature.value = x, targetTemperature, p_params.Duration).SetEase(p_params.Ease).SetTarget(_whiteBalance).onComplete += () => p_params.OnComplete?.Invoke();
         }
         
         public void SetOrEnqueueColorAdjustments(ColorAdjustmentsParams p_params)
@@ -329,10 +340,11 @@ namespace ElleLia.VF.Visualization.Logic
 
             // All four tweens share the same duration and ease. OnComplete is only attached to the
             // saturation tween, so it fires once for the whole change.
-            DOTween.To(() => _colorAdjustments.postExposure.value, x => _colorAdjustments.postExposure.value = x, targetPostExposure, p_params.Duration).SetEase(p_params.Ease);
-            DOTween.To(() => _colorAdjustments.contrast.value, x => _colorAdjustments.contrast.value = x, targetContrast, p_params.Duration).SetEase(p_params.Ease);
-            DOTween.To(() => _colorAdjustments.hueShift.value, x => _colorAdjustments.hueShift.value = x, targetHueShift, p_params.Duration).SetEase(p_params.Ease);
-            DOTween.To(() => _colorAdjustments.saturation.value, x => _colorAdjustments.saturation.value = x, targetSaturation, p_params.Duration).SetEase(p_params.Ease).onComplete += () => p_params.OnComplete?.Invoke();
+            DOTween.Kill(_colorAdjustments);
+            DOTween.To(() => _colorAdjustments.postExposure.value, x => _colorAdjustments.postExposure.value = x, targetPostExposure, p_params.Duration).SetEase(p_params.Ease).SetTarget(_colorAdjustments);
+            DOTween.To(() => _colorAdjustments.contrast.value, x => _colorAdjustments.contrast.value = x, targetContrast, p_params.Duration).SetEase(p_params.Ease).SetTarget(_colorAdjustments);
+            DOTween.To(() => _colorAdjustments.hueShift.value, x => _colorAdjustments.hueShift.value = x, targetHueShift, p_params.Duration).SetEase(p_params.Ease).SetTarget(_colorAdjustments);
+            DOTween.To(() => _colorAdjustments.saturation.value, x => _colorAdjustments.saturation.value = x, targetSaturation, p_params.Duration).SetEase(p_params.Ease).SetTarget(_colorAdjustments).onComplete += () => p_params.OnComplete?.Invoke();
         }
         
         public void SetOrEnqueueLensDistortion(LensDistortionParams p_params)
@@ -349,7 +361,8 @@ namespace ElleLia.VF.Visualization.Logic
         {
             var targetIntensity = p_on ? p_params.Intensity : 0;
 
-            DOTween.To(() => _lensDistortion.intensity.value, x => _lensDistortion.intensity.value = x, targetIntensity, p_params.Duration).SetEase(p_params.Ease).onComplete += () => p_params.OnComplete?.Invoke();
+            DOTween.Kill(_lensDistortion);
+            DOTween.To(() => _lensDistortion.intensity.value, x => _lensDistortion.intensity.value = x, targetIntensity, p_params.Duration).SetEase(p_params.Ease).SetTarget(_lensDistortion).onComplete += () => p_params.OnComplete?.Invoke();
         }
         
         public void SetOrEnqueueFog(FogParams p_params)
@@ -368,7 +381,8 @@ namespace ElleLia.VF.Visualization.Logic
             // had at load time.
             var targetAttenuationDistance = p_on ? p_params.AttenuationDistance : BASE_FOG_ATTENUATION_DISTANCE;
 
-            DOTween.To(() => _fog.meanFreePath.value, x => _fog.meanFreePath.value = x, targetAttenuationDistance, p_params.Duration).SetEase(p_params.Ease).onComplete += () => p_params.OnComplete?.Invoke();
+            DOTween.Kill(_fog);
+            DOTween.To(() => _fog.meanFreePath.value, x => _fog.meanFreePath.value = x, targetAttenuationDistance, p_params.Duration).SetEase(p_params.Ease).SetTarget(_fog).onComplete += () => p_params.OnComplete?.Invoke();
         }
         
         public void SetOrEnqueueDepthOfField(DepthOfFieldParams p_params)
@@ -388,7 +402,8 @@ namespace ElleLia.VF.Visualization.Logic
             // seen when the effect turns on.
             var targetDistance = p_on ? p_params.FocusDistance : 0;
 
-            DOTween.To(() => _depthOfField.focusDistance.value, x => _depthOfField.focusDistance.value = x, targetDistance, p_params.Duration).SetEase(p_params.Ease).onComplete += () => p_params.OnComplete?.Invoke();
+            DOTween.Kill(_depthOfField);
+            DOTween.To(() => _depthOfField.focusDistance.value, x => _depthOfField.focusDistance.value = x, targetDistance, p_params.Duration).SetEase(p_params.Ease).SetTarget(_depthOfField).onComplete += () => p_params.OnComplete?.Invoke();
             _depthOfField.focusMode.value = p_on ? DepthOfFieldMode.UsePhysicalCamera : DepthOfFieldMode.Off;
             // Distance mode is set on every call because it is not restored in DisposeElement.
             _depthOfField.focusDistanceMode.value = FocusDistanceMode.Camera;
@@ -410,7 +425,8 @@ namespace ElleLia.VF.Visualization.Logic
             // adjustments.
             var targetCompensation = p_on ? p_params.Compensation : _baseCompensation;
 
-            DOTween.To(() => _exposure.compensation.value, x => _exposure.compensation.value = x, targetCompensation, p_params.Duration).SetEase(p_params.Ease).onComplete += () => p_params.OnComplete?.Invoke();
+            DOTween.Kill(_exposure);
+            DOTween.To(() => _exposure.compensation.value, x => _exposure.compensation.value = x, targetCompensation, p_params.Duration).SetEase(p_params.Ease).SetTarget(_exposure).onComplete += () => p_params.OnComplete?.Invoke();
         }
     }
 }

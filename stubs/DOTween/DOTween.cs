@@ -89,13 +89,21 @@ namespace DG.Tweening
         }
 
         /// <summary>
+        /// Stops every tween whose target is p_targetOrId, without calling its onComplete; returns how many.
+        /// </summary>
+        public static int Kill(object p_targetOrId)
+        {
+            return _tweens.RemoveAll(x => x.Target == p_targetOrId);
+        }
+
+        /// <summary>
         /// Moves every live tween on by p_deltaTime and drops the finished ones.
         /// </summary>
         public static void ManualUpdate(float p_deltaTime, float p_unscaledDeltaTime)
         {
             foreach (Tween tween in _tweens.ToArray())
             {
-                if (tween.Update(p_deltaTime))
+                if (_tweens.Contains(tween) && tween.Update(p_deltaTime))
                 {
                     _tweens.Remove(tween);
                 }

@@ -190,7 +190,7 @@ namespace ElleLia.VF.Visualization.Logic
         
         /// <summary>
         /// Rules for each effect list. A publisher that already has an entry is replaced in place
-        /// and applied even when it is not at the front. An Override request goes to the front and
+        /// and applied only when it is at the front. An Override request goes to the front and
         /// is applied at once. Any other request is queued at the back and only applied when the
         /// list was empty. For example, with [A] in the list, a new non-override B gives [A, B] and
         /// the screen does not change.
@@ -204,7 +204,10 @@ namespace ElleLia.VF.Visualization.Logic
                 if (p_list[i].Publisher == p_value.Publisher)
                 {
                     p_list[i] = p_value;
-                    p_onSet?.Invoke(p_value, true);
+                    if (i == 0)
+                    {
+                        p_onSet?.Invoke(p_value, true);
+                    }
                     return;
                 }
             }

@@ -35,8 +35,6 @@ namespace ElleLia.VF.Visualization.Logic
 
         protected override void OnEnabled(IObjectContainer p_playerContainer)
         {
-            _cameraManager.OnFocusModeChanged += FocusModeChangedHandler;
-
             var x_objects = p_playerContainer.Scene.Objects;
 
             // Throws if the serialized value is not a valid GUID string, so it must be filled in
@@ -61,6 +59,7 @@ namespace ElleLia.VF.Visualization.Logic
             // If the tracks object has no Collider this stays null and the view test in
             // TickHandler will fail.
             _tracksCollider = _tracksContainer.GameObject.GetComponent<Collider>();
+            _cameraManager.OnFocusModeChanged += FocusModeChangedHandler;
         }
 
         protected override void OnDisabled(IObjectContainer p_playerContainer)

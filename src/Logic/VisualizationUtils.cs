@@ -10,7 +10,7 @@ namespace ElleLia.VF.Visualization.Logic
             vfx.transform.localScale = p_scale;
             // The instance is destroyed p_time seconds after spawn (5 by default), so the returned
             // reference must not be used past that.
-            GameObject.Destroy(vfx.gameObject, p_time);
+            GameObject.Destroy(vfx, p_time);
             return vfx;
         }
 
@@ -22,7 +22,7 @@ namespace ElleLia.VF.Visualization.Logic
             Quaternion rotation = Quaternion.LookRotation(Vector3.forward, p_yDirection);
             GameObject vfx = GameObject.Instantiate(p_vfx, p_spawnPoint, rotation);
             vfx.transform.localScale = p_scale;
-            GameObject.Destroy(vfx.gameObject, p_time);
+            GameObject.Destroy(vfx, p_time);
             return vfx;
         }
     }

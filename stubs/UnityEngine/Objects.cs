@@ -60,7 +60,6 @@ namespace UnityEngine
         #region Properties
         public string tag { get; set; } = "Untagged";
         public Transform transform { get; }
-        public GameObject gameObject => this;
         public bool activeSelf { get; private set; } = true;
         #endregion
 

@@ -65,7 +65,7 @@ namespace ElleLia.VF.Visualization.Logic
 
             // Override with the player stats as publisher lets the manager queue this request
             // behind others and later match the reset to this same publisher.
-            ExposureCompensationParams escParams = new()
+            ExposureCompensationParams exposureCompensationParams = new()
             {
                 Override = true,
                 Publisher = _playerStats,
@@ -76,7 +76,7 @@ namespace ElleLia.VF.Visualization.Logic
             };
             // Fades exposure to the configured compensation over LerpTime seconds with a sine
             // ease.
-            _postProcessingManager.SetOrEnqueueExposureCompensation(escParams);
+            _postProcessingManager.SetOrEnqueueExposureCompensation(exposureCompensationParams);
         }
 
         /// <summary>
